@@ -129,6 +129,8 @@ namespace UnityEngine {
 		public Renderer renderer => GetComponent<Renderer>();
 		public Collider collider => GetComponent<Collider>();
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
+		public AudioSource audio => GetComponent<AudioSource>();
+		public GUITexture guiTexture => GetComponent<GUITexture>();
 	}
 
 	public class Component : Object {

@@ -82,6 +82,8 @@ namespace UnityEngine {
 		public void LookAt(Transform target) { LookAt(target.position); }
 		public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
 
+		public int childCount => children.Count;
+
 		public Transform Find(string name) => children.FirstOrDefault(c => c.gameObject.name == name);
 
 		public void DetachChildren() {
