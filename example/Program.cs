@@ -7,9 +7,14 @@ using UnityEngine;
 // Plays Unity's part for the game: loads its scenes, feeds input, runs frames and prints what happened.
 //   dotnet run --project example -- [--scene NAME] [--platform Android|IPhonePlayer] [--screen WxH] [--seed N] [--prefs FILE] [commands.txt] < commands.txt
 public static class Program {
-	public static int Main(string[] args) => Run(args, Console.In);
+	public static int Main(string[] args) {
+		TextReader input = Start(args, Console.In);
+		for (string line; (line = input.ReadLine()) != null;) Command(line);
+		return 0;
+	}
 
-	public static int Run(string[] args, TextReader input) {
+	// reads the options, then loads the first scene; returns where the commands come from
+	public static TextReader Start(string[] args, TextReader input) {
 		string scene = "MainMenuScene", prefs = null;
 		int seed = 1;
 		EngineHost.Reset();
@@ -34,13 +39,15 @@ public static class Program {
 		PlayerPrefs.Use(prefs);
 		Scenes.Register();
 		EngineHost.LoadScene(scene);
-		for (string line; (line = input.ReadLine()) != null;) {
-			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			if (words.Length == 0 || words[0].StartsWith("#")) continue;
-			Console.WriteLine("> " + line.Trim());
-			if (!Execute(words)) Console.WriteLine("unknown command: " + line.Trim());
-		}
-		return 0;
+		return input;
+	}
+
+	// echoes one command and carries it out
+	public static void Command(string line) {
+		string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#")) return;
+		Console.WriteLine("> " + line.Trim());
+		if (!Execute(words)) Console.WriteLine("unknown command: " + line.Trim());
 	}
 
 	private static void Frames(int n) {

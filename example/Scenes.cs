@@ -137,9 +137,10 @@ public static class Scenes {
 		"xD.#.#.#.",
 		"P.....D.x",
 	};
+	// what the destructible blocks hold, from the bottom row up: together every power-up
 	private static readonly PowerUpType[] Holds = {
-		PowerUpType.SwitchPositions, PowerUpType.Jump, PowerUpType.Ghost, PowerUpType.EggsPloder, PowerUpType.ExplosiveSpeech,
-		PowerUpType.Eggxploder, PowerUpType.DeincrementBombs, PowerUpType.IncrementBombs, PowerUpType.SlowDown, PowerUpType.SpeedUp, PowerUpType.Jump
+		PowerUpType.Jump, PowerUpType.SpeedUp, PowerUpType.IncrementBombs, PowerUpType.SlowDown, PowerUpType.Eggxploder, PowerUpType.DeincrementBombs,
+		PowerUpType.Ghost, PowerUpType.EggsPloder, PowerUpType.ExplosiveSpeech, PowerUpType.SwitchPositions, PowerUpType.Jump
 	};
 
 	private static void Level(string name) {
