@@ -74,6 +74,10 @@ public static class Program {
 			Frames(int.Parse(w[3]));
 			Input.SetTouch(null);
 			return true;
+		case "slide":
+			// the stand-in for the Xperia PLAY: its gamepad slid out or in
+			AndroidJavaObject.configuration.Set("navigationHidden", w[1] == "open" ? 1 : 2);
+			return true;
 		case "marker":
 			// the stand-in for the AR tracker
 			(UnityEngine.Object.FindObjectOfType(typeof(GameController)) as GameController)?.onARMarkerTracked(w[1] == "found");

@@ -186,6 +186,18 @@ public class JobTests : Play {
 	}
 
 	[Fact]
+	public void Job14XperiaGamepadSlidOutDrivesTheGame() {
+		BunnyController player = Level("Level1Scene", "--platform", "Android");
+		Do("slide open", "frames 2", "show", "hold joystick button 1 1", "hold RightArrow 20", "show");
+		AssertInOrder(Output, "pause_button hidden (430, 270, 40, 40), bomb_button hidden (420, 20, 50, 50), jump_button hidden (360, 20, 50, 50), detonate_button hidden (420, 80, 50, 50), nav_pad hidden",
+			"bunny Player Local Blue at (1.20, 0.90, 0.00) facing 89", "bomb egg_blue at (0.00, 0.90, 0.00)");
+		Do("slide closed", "frames 2", "show");
+		Assert.Contains("pause_button shown (430, 270, 40, 40), bomb_button shown (420, 20, 50, 50), jump_button hidden (360, 20, 50, 50), detonate_button hidden (420, 80, 50, 50), nav_pad shown", LastShow());
+		Do("slide open", "frames 2", "hold Escape 1");
+		Assert.Equal(GameState.Paused, Game.GetState());
+	}
+
+	[Fact]
 	public void Job15ARLevelFollowsItsMarker() {
 		Start("--scene", "ARLevel1");
 		Do("frames 60", "marker lost", "show", "marker found", "show", "tap pause_button");

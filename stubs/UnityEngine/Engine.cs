@@ -22,7 +22,7 @@ namespace UnityEngine {
 
 		public static void RegisterScene(string name, Action build) { builders[name] = build; }
 
-		// an empty world: no scene, time 0, no input, empty PlayerPrefs
+		// an empty world: no scene, time 0, no input, the gamepad slid in, empty PlayerPrefs
 		public static void Reset() {
 			foreach (GameObject g in scene.ToList()) DestroyNow(g);
 			pendingDestroy.Clear();
@@ -33,6 +33,7 @@ namespace UnityEngine {
 			Application.isLoadingLevel = false;
 			Application.loadedLevelName = "";
 			Input.Release();
+			AndroidJavaObject.configuration.Set("navigationHidden", 2);
 			PlayerPrefs.Use(null);
 			Physics.contacts.Clear();
 		}
