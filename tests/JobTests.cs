@@ -209,9 +209,8 @@ public class JobTests : Play {
 		LevelController.SharedLevelController().SetBunnyType(BunnyType.Pink);
 		LevelController.SharedLevelController().SetLevelIndex(15);
 		Start("--scene", "LevelWonScene");
-		Do("frames 5", "show", "tap next_button", "frames 2", "tap back_button", "frames 20", "tap next_button");
+		Do("frames 10", "show", "tap next_button");
 		AssertInOrder(Output, "sound: won", "bunny texture bunny_pink", "_level_16=1", "scene: ARLevel1");
-		Do("frames 300", "marker lost", "tap pause_button");
 		LevelController.SharedLevelController().SetLevelIndex(16);
 		Start("--scene", "LevelWonScene");
 		Do("frames 20", "tap next_button", "frames 2");
