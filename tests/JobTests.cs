@@ -73,9 +73,9 @@ public class JobTests : Play {
 	[Fact]
 	public void Job06EveryOtherBunnyDeadWinsTheLevel() {
 		Level("Level1Scene");
-		Find("Bunny2").SendMessage("ApplyDamage", 10);
+		Find("Bunny2").SendMessage("ApplyDamage", 10, SendMessageOptions.DontRequireReceiver);
 		Assert.Equal(GameState.Playing, Game.GetState());
-		Find("Bunny3").SendMessage("ApplyDamage", 10);
+		Find("Bunny3").SendMessage("ApplyDamage", 10, SendMessageOptions.DontRequireReceiver);
 		Assert.Equal(GameState.PostPlay, Game.GetState());
 		Assert.Equal("Celebrate", Find("Player").GetComponent<Animation>().playingClip);
 		Do("frames 250");
@@ -125,7 +125,7 @@ public class JobTests : Play {
 	[Fact]
 	public void Job10DamageDeathAndTheDeadZone() {
 		BunnyController player = Level("Level1Scene");
-		Find("Player").SendMessage("ApplyDamage", 4);
+		Find("Player").SendMessage("ApplyDamage", 4, SendMessageOptions.DontRequireReceiver);
 		Do("show");
 		Assert.Contains("bunny Player Local Blue at (0.00, 0.90, 0.00) facing 0 health 6 alive speed 3.00 bombs 0/1 clip Hit meter 0.46", Said());
 		Do("hold LeftArrow 20", "frames 45");
@@ -133,7 +133,7 @@ public class JobTests : Play {
 		Do("frames 40", "show");
 		Assert.Contains("bunny Player Local Blue at (0.00, 0.90, 0.00) facing 0 health 10 alive", Said());
 
-		Find("Bunny2").SendMessage("ApplyDamage", 10);
+		Find("Bunny2").SendMessage("ApplyDamage", 10, SendMessageOptions.DontRequireReceiver);
 		Do("frames 145", "show");
 		AssertInOrder(Said(), "bunny Bunny2 NPC Yellow", "health 0 dead speed", "clip Killed meter 0.10", "bunny Bunny3");
 		Do("frames 5");
@@ -274,7 +274,7 @@ public class JobTests : Play {
 		var smooth = Camera.main.GetComponent<SmoothFollowCamera>();
 		Assert.Equal(FollowCameraState.Play, smooth.GetState());
 		Assert.Equal(5f, smooth.height);
-		Find("Player").SendMessage("ApplyDamage", 10);
+		Find("Player").SendMessage("ApplyDamage", 10, SendMessageOptions.DontRequireReceiver);
 		Assert.Equal(FollowCameraState.PostPlay, smooth.GetState());
 		Assert.Equal(2f, smooth.height);
 		Assert.Equal(3f, smooth.distance);

@@ -7,7 +7,7 @@ using System.IO;
 using System.Linq;
 
 namespace UnityEngine {
-	public enum RuntimePlatform { WindowsPlayer, OSXPlayer, IPhonePlayer, Android }
+	public enum RuntimePlatform { WindowsPlayer, IPhonePlayer, Android }
 
 	// what the host (Unity's player loop) does: scenes, frames, prefabs
 	public static class EngineHost {

@@ -40,11 +40,6 @@ namespace UnityEngine {
 			return result;
 		}
 
-		public static Object Instantiate(Object original) {
-			Transform t = original is GameObject g ? g.transform : ((Component)original).transform;
-			return Instantiate(original, t.position, t.rotation);
-		}
-
 		// clones the GameObject with its children and components, as Unity does
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
 			GameObject source = original is GameObject g ? g : ((Component)original).gameObject;

@@ -114,7 +114,6 @@ namespace UnityEngine {
 	public class AnimationClip : Object { }
 
 	public class AnimationState {
-		public string name { get; internal set; }
 		public WrapMode wrapMode { get; set; }
 		public int layer { get; set; }
 		public float speed { get; set; } = 1;
@@ -125,7 +124,7 @@ namespace UnityEngine {
 		private readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
 		private string _playing;
 
-		public void AddClip(AnimationClip clip, string newName) { _states[newName] = new AnimationState { name = newName }; }
+		public void AddClip(AnimationClip clip, string newName) { _states[newName] = new AnimationState(); }
 		public AnimationState this[string name] => _states[name];
 		public void Stop() { _playing = null; }
 		public void CrossFade(string animation, float fadeLength) { _playing = animation; }
