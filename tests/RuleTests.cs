@@ -13,18 +13,18 @@ public class RuleTests : Play {
 	[Fact]
 	public void ABlastReachesOneTileAndAnExtendedBlastTwo() {
 		BunnyController player = Level("Level2Scene");
-		MoveTo(player, 4, 0);
-		Assert.True(player.DropBomb());
-		MoveTo(player, 2, 2);
-		Do("frames 80");
+		void BombAt4x0() {
+			MoveTo(player, 4, 0);
+			Assert.True(player.DropBomb());
+			MoveTo(player, 2, 2);
+			Do("frames 80");
+		}
+		BombAt4x0();
 		Assert.NotNull(Find("Block6x0"));
 		Assert.NotNull(Find("Block4x2"));
 
 		player.onPoweredUp(PowerUpType.Eggxploder);
-		MoveTo(player, 4, 0);
-		Assert.True(player.DropBomb());
-		MoveTo(player, 2, 2);
-		Do("frames 80");
+		BombAt4x0();
 		Assert.Null(Find("Block6x0"));
 		Assert.Null(Find("Block4x2"));
 		Assert.NotNull(Find("Block7x1"));
