@@ -1,10 +1,6 @@
 using UnityEngine;
 using System;
 
-[Serializable]
-public class Types : MonoBehaviour {	
-}
-
 public enum BunnyType { Blue, Pink, Yellow, Green, Grey, Army }
 
 public enum BunnyMode { Local, NPC }

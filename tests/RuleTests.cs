@@ -125,6 +125,22 @@ public class RuleTests : Play {
 	}
 
 	[Fact]
+	public void AComputerBunnyThatIsMovedDoesNotWalkOnTheWayItWent() {
+		Level("Level1Scene");
+		BunnyController bunny = Bunny("Bunny2");
+		var ai = (BaseBunnyAIController)Field(bunny.GetComponent<BunnyAIController>(), "_aiController");
+		for (int frame = 0; ai._velocity.z == 0; frame++) {
+			Assert.True(frame < 1500, "Bunny2 never walked along z");
+			Do("frames 1");
+		}
+		// put it on the edge of the platform it was walking towards
+		bunny.SetPositionAndOrientation(new Vector3(2, 0.9f, ai._velocity.z > 0 ? 8 : 0), Quaternion.identity);
+		Do("frames 60");
+		Assert.Equal(0.9f, bunny.transform.position.y, 2);
+		Assert.InRange(bunny.transform.position.z, 0f, 8f);
+	}
+
+	[Fact]
 	public void ALockedLevelDoesNothingAndAndroidHasMorePages() {
 		Start("--platform", "Android");
 		Do("frames 110", "tap arcade_button", "frames 40", "tap player_next", "frames 40", "tap Level3", "frames 60", "show");

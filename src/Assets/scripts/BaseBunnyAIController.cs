@@ -49,6 +49,7 @@ public class BaseBunnyAIController
 		_dropBomb = false;
 		_velocity.x = 0;
 		_velocity.y = 0;
+		_velocity.z = 0;
 	}
 
 	public virtual void Think()
