@@ -496,7 +496,7 @@ public class GameController : MonoBehaviour {
 				arStatusText.active = false;
 			}
 			
-			if (state != GameState.GameOver) {
+			if (state != GameState.GameOver && state != GameState.PostPlay) {
 				SetState (GameState.Playing);
 			}
 		}
@@ -504,7 +504,9 @@ public class GameController : MonoBehaviour {
 			if (hasRef) {
 				arStatusText.active = true;
 			}
-			SetState (GameState.Paused);
+			if (state != GameState.PostPlay) {
+				SetState (GameState.Paused);
+			}
 		}
 	}
 	

@@ -26,9 +26,11 @@ public class XperiaController : MonoBehaviour {
 	}
 
 	private bool IsGamepadOpen () {
-		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-		AndroidJavaObject configuration = activity.Call<AndroidJavaObject>("getResources").Call<AndroidJavaObject>("getConfiguration");
-		return configuration.Get<int>("navigationHidden") == NAVIGATIONHIDDEN_NO;
+		using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+		using (AndroidJavaObject resources = activity.Call<AndroidJavaObject>("getResources"))
+		using (AndroidJavaObject configuration = resources.Call<AndroidJavaObject>("getConfiguration")) {
+			return configuration.Get<int>("navigationHidden") == NAVIGATIONHIDDEN_NO;
+		}
 	}
 }

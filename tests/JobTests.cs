@@ -111,6 +111,7 @@ public class JobTests : Play {
 		Assert.Null(Find("GroundTile0x0").GetComponent<GroundTile>().GetTopNeighbor());
 		Assert.Null(Find("GroundTile1x1").GetComponent<GroundTile>().GetLeftNeighbor());
 		Assert.True(Find("ChocolateMess").transform.childCount > 0);
+		Assert.Contains(Object.FindObjectsOfType(typeof(ParticleEmitter)), p => ((ParticleEmitter)p).maxEnergy == 2 && ((ParticleEmitter)p).maxSize > 0.3f);
 	}
 
 	[Fact]
@@ -180,6 +181,19 @@ public class JobTests : Play {
 		Assert.Contains("jump_button shown (720, 40, 100, 100), detonate_button shown", Output);
 		Assert.Contains("sound: explosion", Said());
 
+		// a held bomb button drops one bomb
+		player = Level("Level1Scene", "--platform", "Android", "--screen", "960x640");
+		player.onPoweredUp(PowerUpType.IncrementBombs);
+		Do("touch 890 90 40", "show");
+		Assert.Contains("bombs 1/2", LastShow());
+
+		// a touch pad away from the screen's corner steers from its centre
+		Start("--scene", "Level1Scene", "--platform", "Android");
+		Find("nav_pad").guiTexture.pixelInset = new Rect(100, 0, 100, 100);
+		Find("nav_knob").guiTexture.pixelInset = new Rect(130, 30, 40, 40);
+		Do("frames 60", "touch 165 52 20", "frames 30", "touch 140 48 20");
+		Assert.InRange(Bunny("Player").transform.position.x, -0.1f, 0.5f);
+
 		Level("Level1Scene");
 		Do("show");
 		Assert.Contains("pause_button shown (430, 270, 40, 40), bomb_button hidden (420, 20, 50, 50), jump_button hidden (360, 20, 50, 50), detonate_button hidden (420, 80, 50, 50), nav_pad hidden", Said());
@@ -195,6 +209,12 @@ public class JobTests : Play {
 		Assert.Contains("pause_button shown (430, 270, 40, 40), bomb_button shown (420, 20, 50, 50), jump_button hidden (360, 20, 50, 50), detonate_button hidden (420, 80, 50, 50), nav_pad shown", LastShow());
 		Do("slide open", "frames 2", "hold Escape 1");
 		Assert.Equal(GameState.Paused, Game.GetState());
+
+		// a held gamepad button drops one bomb
+		player = Level("Level1Scene", "--platform", "Android");
+		player.onPoweredUp(PowerUpType.IncrementBombs);
+		Do("slide open", "frames 2", "hold joystick button 1 40", "show");
+		Assert.Contains("bombs 1/2", LastShow());
 	}
 
 	[Fact]
@@ -202,6 +222,11 @@ public class JobTests : Play {
 		Start("--scene", "ARLevel1");
 		Do("frames 60", "marker lost", "show", "marker found", "show", "tap pause_button");
 		AssertInOrder(Output, "state Paused", "ar_status shown", "state Playing", "ar_status hidden", "scene: MainMenuScene");
+
+		// the marker lost and found again while a lost round fades out
+		Level("ARLevel1");
+		Do("hold LeftControl 1", "frames 80", "marker lost", "marker found", "frames 250");
+		Assert.Contains("scene: LevelLostScene", Said());
 	}
 
 	[Fact]

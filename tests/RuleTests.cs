@@ -141,6 +141,17 @@ public class RuleTests : Play {
 	}
 
 	[Fact]
+	public void AComputerBunnySeesABombBesideABlock() {
+		BunnyController player = Level("Level1Scene");
+		MoveTo(player, 0, 4);
+		Assert.True(player.DropBomb());
+		// from the tile at (0, 5): a destructible block ahead, the bomb behind
+		var ai = Field(Bunny("Bunny3").GetComponent<BunnyAIController>(), "_aiController");
+		var sweep = ai.GetType().GetMethod("BombSweep", BindingFlags.Instance | BindingFlags.NonPublic);
+		Assert.True((bool)sweep.Invoke(ai, new object[] { new Vector3(0, 0, 5), 1f }));
+	}
+
+	[Fact]
 	public void ALockedLevelDoesNothingAndAndroidHasMorePages() {
 		Start("--platform", "Android");
 		Do("frames 110", "tap arcade_button", "frames 40", "tap player_next", "frames 40", "tap Level3", "frames 60", "show");

@@ -1,10 +1,11 @@
 // Stand-in for the Unity engine, which is not available here; no part of the game.
 // Android's Java objects as Unity scripts reach them. The device is not to be had here, so they answer from
 // one current activity whose resources hold one configuration, which the host sets.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public class AndroidJavaObject {
+	public class AndroidJavaObject : IDisposable {
 		private readonly Dictionary<string, object> _members = new Dictionary<string, object>();
 
 		// the device's configuration; its navigationHidden is 1 (NAVIGATIONHIDDEN_NO) while an Xperia PLAY's gamepad is out, 2 while it is in
@@ -22,6 +23,8 @@ namespace UnityEngine {
 		public T Get<T>(string fieldName) => (T)_members[fieldName];
 		public void Set<T>(string fieldName, T value) { _members[fieldName] = value; }
 		public T GetStatic<T>(string fieldName) => (T)_members[fieldName];
+		// on a device this releases the Java reference that the wrapper holds; these objects hold none
+		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject {

@@ -32,6 +32,7 @@ namespace UnityEngine {
 
 		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKey(string name) => ParseKey(name, out KeyCode key) && held.Contains(key);
+		public static bool GetKeyDown(string name) => ParseKey(name, out KeyCode key) && held.Contains(key) && !before.Contains(key);
 
 		private static KeyCode Button(string buttonName) =>
 			buttonName == "Fire1" ? KeyCode.LeftControl : buttonName == "Fire2" ? KeyCode.LeftAlt : buttonName == "Jump" ? KeyCode.Space : KeyCode.None;

@@ -14,10 +14,11 @@ public class ChocolateMess : MonoBehaviour {
 	
 	public virtual void Awake () {
 		if (chocolateMessContainer == null)	SetChocolateMessContainer();
-		Splat();
 	}
 	
+	// splat in Start, once the bomb has set the splat distance
 	public virtual void Start () {
+		Splat();
 	}
 	
 	private void SetChocolateMessContainer () {
@@ -28,7 +29,7 @@ public class ChocolateMess : MonoBehaviour {
 	private void Splat () {
 		if (chocolateSplat == null) return;
 		
-		int i = -1;
+		int i = 0;
 		int num = (int)UnityEngine.Random.Range(chocolateSplatCount.x, chocolateSplatCount.y);
 		GameObject splat;
 		
@@ -36,7 +37,7 @@ public class ChocolateMess : MonoBehaviour {
 		
 		LayerMask layers = GameController.SharedGameController().GetSplatableLayers();
 
-		while (i <= num) {
+		while (i < num) {
             i++;
         
 			Vector3 randomVelocity = transform.TransformDirection((UnityEngine.Random.onUnitSphere * 5));

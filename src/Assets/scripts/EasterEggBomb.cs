@@ -134,7 +134,7 @@ public class EasterEggBomb : MonoBehaviour {
 		// show the explosion
 		EasterEggBombExplosion ee;
 		if (explosion != null) {
-			ee = Instantiate(explosion , transform.position, transform.rotation) as EasterEggBombExplosion;
+			ee = (Instantiate(explosion , transform.position, transform.rotation) as GameObject).GetComponent(typeof(EasterEggBombExplosion)) as EasterEggBombExplosion;
 			if (ee != null) {
 				ee.SetExplosionEnergy(ee.GetExplositionEnergy() * 2);
 				ee.SetExplosionSize(ee.GetExplosionSize() * 1.5f);

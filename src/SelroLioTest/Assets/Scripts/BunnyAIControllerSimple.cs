@@ -16,10 +16,12 @@ using Random = UnityEngine.Random;
         private float _tileDistanceSqr = -1;
         private int _bombsDropped = 0;
         private LayerMask _gameEntitiesLayerMask = 1 << LayerMask.NameToLayer("GameItems");
+        private float _secondsBeforeTurn;
 
         //Construction
         public BunnyAIControllerSimple(BunnyAIController controller, Transform transform, float visionDistance) :
         base(controller, transform, visionDistance) {
+            _secondsBeforeTurn = Random.Range(secondsBetweenTurns.x, secondsBetweenTurns.y);
         }
 
         override public void Reboot() {
@@ -28,8 +30,9 @@ using Random = UnityEngine.Random;
         }
 
         override public void ProcessAI() {
-            if (this.GetState() == AIState.Idle && ((_delayStateChange && Time.time - this.GetStateTimestamp() > Random.Range(secondsBetweenTurns.x, secondsBetweenTurns.y)) || (_delayStateChange == false || _currentWaypoint != null))) {
+            if (this.GetState() == AIState.Idle && ((_delayStateChange && Time.time - this.GetStateTimestamp() > _secondsBeforeTurn) || (_delayStateChange == false || _currentWaypoint != null))) {
                 BuildNewPath();
+                _secondsBeforeTurn = Random.Range(secondsBetweenTurns.x, secondsBetweenTurns.y);
 
                 if (_currentWaypoint != null) {
                     this.SetState(AIState.Move);
@@ -157,19 +160,19 @@ using Random = UnityEngine.Random;
 
             RaycastHit hit = new RaycastHit();
             if (Physics.Raycast(bombPosition, Vector3.forward, out hit, radius, _gameEntitiesLayerMask)) {
-                return hit.transform.CompareTag("EasterEggBomb");
+                if (hit.transform.CompareTag("EasterEggBomb")) return true;
             }
 
             if (Physics.Raycast(bombPosition, -Vector3.forward, out hit, radius, _gameEntitiesLayerMask)) {
-                return hit.transform.CompareTag("EasterEggBomb");
+                if (hit.transform.CompareTag("EasterEggBomb")) return true;
             }
 
             if (Physics.Raycast(bombPosition, -Vector3.right, out hit, radius, _gameEntitiesLayerMask)) {
-                return hit.transform.CompareTag("EasterEggBomb");
+                if (hit.transform.CompareTag("EasterEggBomb")) return true;
             }
 
             if (Physics.Raycast(bombPosition, Vector3.right, out hit, radius, _gameEntitiesLayerMask)) {
-                return hit.transform.CompareTag("EasterEggBomb");
+                if (hit.transform.CompareTag("EasterEggBomb")) return true;
             }
 
             return false;

@@ -8,6 +8,7 @@ public class HUDButton : MonoBehaviour {
 	public bool mobileOnly;
 	
 	private bool _isDown;
+	private bool _isPressed;
 	private bool _usingTouch = true;
 	private Transform _transform;	
 	private GUITexture _guiTexture;
@@ -43,6 +44,7 @@ public class HUDButton : MonoBehaviour {
 		}
 		
 		_isDown = false;
+		_isPressed = false;
 		this.updateButtonState(_isDown);
 	}
 	
@@ -53,6 +55,7 @@ public class HUDButton : MonoBehaviour {
 		if(isDown!=_isDown)
 			this.updateButtonState(isDown);
 		
+		_isPressed = isDown && !_isDown;
 		_isDown = isDown;
 	}
 	
@@ -93,5 +96,10 @@ public class HUDButton : MonoBehaviour {
 	
 	public virtual bool IsDown () {
 		return _isDown;
+	}
+	
+	// True only in the frame the button went down
+	public virtual bool IsPressed () {
+		return _isPressed;
 	}
 }

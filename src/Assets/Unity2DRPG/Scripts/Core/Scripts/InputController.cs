@@ -83,18 +83,18 @@ public class InputController : MonoBehaviour {
 			if(_xperiaOpen) {
 				// If Xperia open, use Xperia buttons
 				if(buttonName=="Fire1")
-					return Input.GetKey("joystick button 1");
+					return Input.GetKeyDown("joystick button 1");
 				else if(buttonName=="Jump")
-					return Input.GetKey("joystick button 0");
+					return Input.GetKeyDown("joystick button 0");
 				else if(buttonName=="Fire2")
-					return Input.GetKey("joystick button 3");
+					return Input.GetKeyDown("joystick button 3");
 			} else {
 				if(buttonName=="Fire1")
-					return fire1But.IsDown();
+					return fire1But.IsPressed();
 				else if(buttonName=="Jump")
-					return jumpBut.IsDown();
+					return jumpBut.IsPressed();
 				else if(buttonName=="Fire2")
-					return fire2But.IsDown();
+					return fire2But.IsPressed();
 			}
 		} else {
 			return Input.GetButtonDown(buttonName);
@@ -187,7 +187,7 @@ public class InputController : MonoBehaviour {
 	//Used for resizing HUD Text
 	public static void ResizeAndPositionGUIText (GUIText guiTex) {
 		// Only apply scaling if not 480 x 320 as default asset is configured this way...
-		if(Screen.height != 480) { 
+		if(Screen.width != 480 || Screen.height != 320) { 
 			//Original coordinates based on 480 x 320 display
 			//This ensures the GUIText will scale properly across different screen sizes
 			float xOriginal = (float)Screen.width;

@@ -213,9 +213,9 @@ public class NavTouchPad : TouchPad {
 	                } else {
 	                    navInputHit = true;
 						
-	                    // Set state to pressed
-	                    position.x = touchPos.x;
-	                    position.y = touchPos.y;
+	                    // Set state to pressed, relative to the pad's centre
+	                    position.x = touchPos.x + guiTouchOffset.x - guiCenter.x;
+	                    position.y = touchPos.y + guiTouchOffset.y - guiCenter.y;
 						
 						if(guiTouchTex) {
 		                    // Update navigation button locations
@@ -234,7 +234,7 @@ public class NavTouchPad : TouchPad {
 	                            guiTouchTex.texture = guiTouchDownTex;
 						}						
 
-	                    if (position.x != 0 && position.y != 0) {
+	                    if (position.x != 0 || position.y != 0) {
 							if (Mathf.Abs(position.x) > Mathf.Abs(position.y)) {
 								if (position.x < 0) {
 							        SetState(NavPadState.Left);
