@@ -1,4 +1,3 @@
-using Boo.Lang.Runtime;
 using System;
 using UnityEngine;
 
@@ -9,15 +8,10 @@ public class Waypoint {
 	private Waypoint _nextWaypoint;
 	private GroundTile _groundTile;
 	public int destructibleBlockCount;
-	private bool v;
 	public Waypoint() {
-		if(v) {}
- else v = true;
 		destructibleBlockCount = 0;
 	}
 	public Waypoint(GroundTile groundTile) {
-		if(v) {}
- else v = true;
 		_groundTile = groundTile;
 		destructibleBlockCount = 0;
 	}
@@ -48,39 +42,37 @@ public class Waypoint {
 	}
 	public virtual float DistanceSqr(Waypoint waypoint) {
 		float result = 0;
-		if(!RuntimeServices.EqualityOperator(waypoint, null) && !(waypoint.GetGroundTile() == null)) {
+		if(waypoint != null && !(waypoint.GetGroundTile() == null)) {
 			result = (GetGroundTile().transform.position - waypoint.GetGroundTile().transform.position).sqrMagnitude;
 		}
 		return result;
 	}
 	public virtual bool Contains(Waypoint waypoint) {
 		bool result;
-		if(RuntimeServices.EqualityOperator(waypoint, null)) {
+		if(waypoint == null) {
 			result = false;
 		}
  else {
-			bool flag = (!(_groundTile == null));
-			if(flag) {
-				flag = (!(_groundTile != waypoint.GetGroundTile()));
+			bool contains = (!(_groundTile == null));
+			if(contains) {
+				contains = (!(_groundTile != waypoint.GetGroundTile()));
 			}
-			if(!flag) {
-				bool flag2 = !RuntimeServices.EqualityOperator(_nextWaypoint, null);
-				if(flag2) {
-					flag2 = _nextWaypoint.Contains(waypoint);
+			if(!contains) {
+				bool nextContains = _nextWaypoint != null;
+				if(nextContains) {
+					nextContains = _nextWaypoint.Contains(waypoint);
 				}
-				flag = flag2;
+				contains = nextContains;
 			}
-			result = flag;
+			result = contains;
 		}
 		return result;
 	}
 	public virtual int Size() {
-		int result = (1 + ((!RuntimeServices.EqualityOperator(_nextWaypoint, null)) ? _nextWaypoint.Size() : 0));
-		return result;
+		return 1 + ((_nextWaypoint != null) ? _nextWaypoint.Size() : 0);
 	}
 	public virtual int ReverseSize() {
-		int result = (1 + ((!RuntimeServices.EqualityOperator(_previousWaypoint, null)) ? _previousWaypoint.ReverseSize() : 0));
-		return result;
+		return 1 + ((_previousWaypoint != null) ? _previousWaypoint.ReverseSize() : 0);
 	}
 	public virtual void Reset() {
 		_groundTile = null;
@@ -89,8 +81,7 @@ public class Waypoint {
 		destructibleBlockCount = 0;
 	}
 	public override string ToString() {
-		string result = (_groundTile != null) ? System.String.Concat(_groundTile.transform.name, (RuntimeServices.EqualityOperator(_nextWaypoint, null) ? String.Empty : System.String.Concat(" -> ", _nextWaypoint.ToString()))) : "Empty";
-		return result;
+		return (_groundTile != null) ? System.String.Concat(_groundTile.transform.name, ((_nextWaypoint == null) ? String.Empty : System.String.Concat(" -> ", _nextWaypoint.ToString()))) : "Empty";
 	}
 	public virtual void Main() {}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine, which is not available here; no part of the game.
-// The runtime helpers of UnityScript and Boo that the scripts kept when they were turned into C#.
+// The runtime helpers of UnityScript that the scripts kept when they were turned into C#.
 using System.Collections.Generic;
 
 namespace UnityScript.Lang {
@@ -10,11 +10,5 @@ namespace UnityScript.Lang {
 		public void Push(object value) { _items.Add(value); }
 		public void RemoveAt(int index) { _items.RemoveAt(index); }
 		public void Clear() { _items.Clear(); }
-	}
-}
-
-namespace Boo.Lang.Runtime {
-	public static class RuntimeServices {
-		public static bool EqualityOperator(object lhs, object rhs) => lhs == null ? rhs == null : lhs.Equals(rhs);
 	}
 }
