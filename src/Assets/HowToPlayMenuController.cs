@@ -13,24 +13,22 @@ public class HowToPlayMenuController : AbstractMenuController {
 		offset = -25f;
 	}
 	public override void OnUpdate() {
-		float num = _currentIndex*offset;
-		float num2 = instructionsContainer.position.x - num;
-		if(!(Mathf.Abs(num2) >= 0.1f)) {
-			num2 = 0;
-			float num3 = num;
+		float targetX = _currentIndex*offset;
+		float distance = instructionsContainer.position.x - targetX;
+		if(!(Mathf.Abs(distance) >= 0.1f)) {
+			distance = 0;
 			Vector3 position = instructionsContainer.position;
-			position.x = num3;
+			position.x = targetX;
 			instructionsContainer.position = position;
 		} else {
-			float num4 = Mathf.Lerp(instructionsContainer.position.x, num, 5*Time.deltaTime);
-			Vector3 position2 = instructionsContainer.position;
-			position2.x = num4;
-			instructionsContainer.position = position2;
+			Vector3 position = instructionsContainer.position;
+			position.x = Mathf.Lerp(instructionsContainer.position.x, targetX, 5*Time.deltaTime);
+			instructionsContainer.position = position;
 		}
 		if(SetTouch()) {
 			RaycastHit raycastHit = default(RaycastHit);
 			if(Physics.Raycast(Camera.main.ScreenPointToRay(_touchPoint), out raycastHit, float.PositiveInfinity)) {
-				if(raycastHit.transform.parent == headerButton && num2 == 0) {
+				if(raycastHit.transform.parent == headerButton && distance == 0) {
 					PlayButtonSFX();
 					_stateController.SetState(MainMenuState.MainMenu);
 				} else {
@@ -43,11 +41,11 @@ public class HowToPlayMenuController : AbstractMenuController {
 					} else {
 						if(raycastHit.transform.parent == rightButton) {
 							PlayButtonSFX();
-							int num5 = 5;
-							if(Application.platform == RuntimePlatform.Android) num5 = 6;
+							int lastIndex = 5;
+							if(Application.platform == RuntimePlatform.Android) lastIndex = 6;
 							_currentIndex = _currentIndex + 1;
-							if(_currentIndex > num5) _currentIndex = num5;
-							if(_currentIndex == num5) rightButton.gameObject.SetActiveRecursively(false);
+							if(_currentIndex > lastIndex) _currentIndex = lastIndex;
+							if(_currentIndex == lastIndex) rightButton.gameObject.SetActiveRecursively(false);
 							if(!leftButton.gameObject.active) leftButton.gameObject.SetActiveRecursively(true);
 						}
 					}

@@ -24,35 +24,33 @@ public class SelectLevelMenuController : AbstractMenuController {
 	}
 	private void UpdateLevelButtons() {
 		for(int i = 0; i < levels.Length; i = i + 1) {
-			Transform transform = levels[i];
+			Transform levelButton = levels[i];
 			if(IsLevelUnlocked(i)) {
-				Transform transform2 = transform.Find("ButtonBG");
-				Transform transform3 = transform.Find("ButtonFG");
-				Renderer renderer = transform2.GetComponentInChildren(typeof(Renderer)) as Renderer;
-				renderer.material.color = unlockedColour;
-				Renderer renderer2 = transform3.GetComponentInChildren(typeof(Renderer)) as Renderer;
-				renderer2.material.color = unlockedColour;
-				Transform transform4 = transform.Find("ButtonTxt");
-				MeshRenderer meshRenderer3 = transform4.GetComponentInChildren(typeof(MeshRenderer)) as MeshRenderer;
-				meshRenderer3.material.color = selectedFontColour;
+				Transform buttonBackground = levelButton.Find("ButtonBG");
+				Transform buttonForeground = levelButton.Find("ButtonFG");
+				Renderer backgroundRenderer = buttonBackground.GetComponentInChildren(typeof(Renderer)) as Renderer;
+				backgroundRenderer.material.color = unlockedColour;
+				Renderer foregroundRenderer = buttonForeground.GetComponentInChildren(typeof(Renderer)) as Renderer;
+				foregroundRenderer.material.color = unlockedColour;
+				Transform buttonText = levelButton.Find("ButtonTxt");
+				MeshRenderer textRenderer = buttonText.GetComponentInChildren(typeof(MeshRenderer)) as MeshRenderer;
+				textRenderer.material.color = selectedFontColour;
 			}
 		}
 
 	}
 	public override void OnUpdate() {
-		float num = _currentIndex*offset;
-		float num2 = container.position.x - num;
-		if(!(Mathf.Abs(num2) >= 0.1f)) {
-			num2 = 0;
-			float num3 = num;
+		float targetX = _currentIndex*offset;
+		float distance = container.position.x - targetX;
+		if(!(Mathf.Abs(distance) >= 0.1f)) {
+			distance = 0;
 			Vector3 position = container.position;
-			position.x = num3;
+			position.x = targetX;
 			container.position = position;
 		} else {
-			float num4 = Mathf.Lerp(container.position.x, num, 5*Time.deltaTime);
-			Vector3 position2 = container.position;
-			position2.x = num4;
-			container.position = position2;
+			Vector3 position = container.position;
+			position.x = Mathf.Lerp(container.position.x, targetX, 5*Time.deltaTime);
+			container.position = position;
 		}
 		if(SetTouch()) {
 			RaycastHit raycastHit = default(RaycastHit);
@@ -62,8 +60,8 @@ public class SelectLevelMenuController : AbstractMenuController {
 					_stateController.SetState(MainMenuState.PlayerSelectMenu);
 				}
 				for(int i = 0; i < levels.Length; i = i + 1) {
-					Transform transform = levels[i];
-					if(raycastHit.transform.parent == transform && IsLevelUnlocked(i)) {
+					Transform levelButton = levels[i];
+					if(raycastHit.transform.parent == levelButton && IsLevelUnlocked(i)) {
 						PlayButtonSFX();
 						LevelController.SharedLevelController().SetLevelIndex(i);
 						_stateController.SetState(MainMenuState.LevelLoadingMenu);

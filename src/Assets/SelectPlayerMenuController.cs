@@ -16,18 +16,18 @@ public class SelectPlayerMenuController : AbstractMenuController {
 	}
 	public override void OnUpdate() {
 		if(SetTouch()) {
-			bool flag = false;
+			bool rotated = false;
 			RaycastHit raycastHit = default(RaycastHit);
 			if(Physics.Raycast(Camera.main.ScreenPointToRay(_touchPoint), out raycastHit, float.PositiveInfinity)) {
 				if(raycastHit.transform.parent == leftButton) {
 					PlayButtonSFX();
 					_bunnyPlatformTargetRotation -= 90;
-					flag = true;
+					rotated = true;
 				} else {
 					if(raycastHit.transform.parent == rightButton) {
 						PlayButtonSFX();
 						_bunnyPlatformTargetRotation += 90;
-						flag = true;
+						rotated = true;
 					} else {
 						if(raycastHit.transform.parent == backButton) {
 							PlayButtonSFX();
@@ -53,7 +53,7 @@ public class SelectPlayerMenuController : AbstractMenuController {
 						}
 					}
 				}
-				if(flag) {
+				if(rotated) {
 					if(!(_bunnyPlatformTargetRotation <= 360)) {
 						_bunnyPlatformTargetRotation = _bunnyPlatformTargetRotation%360;
 					} else {
@@ -78,15 +78,13 @@ public class SelectPlayerMenuController : AbstractMenuController {
 			}
 		}
 		if(_bunnyPlatformTargetRotation != bunnyPlatform.eulerAngles.y) {
-			float num = Mathf.LerpAngle(bunnyPlatform.eulerAngles.y, _bunnyPlatformTargetRotation, bunnyPlatformSpeed*Time.deltaTime);
 			Vector3 eulerAngles = bunnyPlatform.eulerAngles;
-			eulerAngles.y = num;
+			eulerAngles.y = Mathf.LerpAngle(bunnyPlatform.eulerAngles.y, _bunnyPlatformTargetRotation, bunnyPlatformSpeed*Time.deltaTime);
 			bunnyPlatform.eulerAngles = eulerAngles;
 			if(!(Mathf.Abs(_bunnyPlatformTargetRotation - bunnyPlatform.eulerAngles.y) >= 0.1f)) {
-				float y = _bunnyPlatformTargetRotation;
-				Vector3 eulerAngles2 = bunnyPlatform.eulerAngles;
-				eulerAngles2.y = y;
-				bunnyPlatform.eulerAngles = eulerAngles2;
+				eulerAngles = bunnyPlatform.eulerAngles;
+				eulerAngles.y = _bunnyPlatformTargetRotation;
+				bunnyPlatform.eulerAngles = eulerAngles;
 			}
 		}
 	}
