@@ -84,7 +84,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	[ContextMenu("AssignHUDEntities")]
-	public void BuildGround () {
+	public void AssignHUDEntities () {
 		GameObject pauseButtonInstance = GameObject.Find ("pause_button");
 		pauseButton = (pauseButtonInstance.GetComponent (typeof(HUDButton))) as HUDButton;
 		hud = GameObject.Find ("HUD");

@@ -41,9 +41,8 @@ public class PowerUp : MonoBehaviour {
 	public virtual void Start() {}
 	public virtual void SetPowerUpType(PowerUpType type) {
 		powerupType = type;
-		float num = GetSymbolTextureOffsetForPowerUpType(powerupType);
 		Vector2 mainTextureOffset = _symbolTransform.renderer.material.mainTextureOffset;
-		mainTextureOffset.x = num;
+		mainTextureOffset.x = GetSymbolTextureOffsetForPowerUpType(powerupType);
 		_symbolTransform.renderer.material.mainTextureOffset = mainTextureOffset;
 		_setupTimestamp = Time.time;
 	}

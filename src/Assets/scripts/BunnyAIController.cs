@@ -67,8 +67,7 @@ public class BunnyAIController : MonoBehaviour
 	public virtual void SetAIImplementation(AIImplementation aiImplementation)
 	{
 		_aiImplementation = aiImplementation;
-		AIImplementation implementation = _aiImplementation;
-		if (implementation == AIImplementation.Simple)
+		if (_aiImplementation == AIImplementation.Simple)
 		{
 			_aiController = new BunnyAIControllerSimple(this, transform, visionDistance);
 		}

@@ -74,8 +74,8 @@ public class ChocolateMess : MonoBehaviour {
 				localScale.z = splat.transform.localScale.z * scale;
 				splat.transform.localScale = localScale;
 				
-				int rnd2 = UnityEngine.Random.Range(0, 359);
-				splat.transform.RotateAround(hit.point, hit.normal, rnd2);
+				int angle = UnityEngine.Random.Range(0, 359);
+				splat.transform.RotateAround(hit.point, hit.normal, angle);
 				
 				splat.transform.parent = ChocolateMess.chocolateMessContainer.transform;
 				

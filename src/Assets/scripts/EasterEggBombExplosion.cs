@@ -10,11 +10,11 @@ public class EasterEggBombExplosion : MonoBehaviour {
 	
 	public virtual void Awake () {
 		
-		Transform pa1 = transform.Find("ParticleSystemX");
-		if (pa1 != null) _particleEmitterX = (ParticleEmitter)pa1.GetComponent(typeof(ParticleEmitter));
+		Transform systemX = transform.Find("ParticleSystemX");
+		if (systemX != null) _particleEmitterX = (ParticleEmitter)systemX.GetComponent(typeof(ParticleEmitter));
 		
-		Transform pa2 = transform.Find("ParticleSystemZ");
-		if (pa2 != null) _particleEmitterZ = (ParticleEmitter)pa2.GetComponent(typeof(ParticleEmitter));
+		Transform systemZ = transform.Find("ParticleSystemZ");
+		if (systemZ != null) _particleEmitterZ = (ParticleEmitter)systemZ.GetComponent(typeof(ParticleEmitter));
 		
 	}
 	

@@ -70,10 +70,6 @@ public class LevelController
 		}
 	}
 
-	static LevelController()
-	{
-	}
-
 	public static LevelController SharedLevelController()
 	{
 		if (instance == null)

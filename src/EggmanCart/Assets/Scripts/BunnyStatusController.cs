@@ -54,14 +54,13 @@ public class BunnyStatusController : MonoBehaviour {
 	}
 
 	public void Die() {
-		BunnyStatusController instance = this;
 		_controller.OnDie ();
 		_animController.PlayDieAnimation ();
 		if (GameController.SharedGameController ().IsSFXOn () && dieSfxAudioClip != null) {
 			AudioSource.PlayClipAtPoint (dieSfxAudioClip, transform.position, 1);
 		}
 		GameController.SharedGameController ().OnBunnyDied (_controller);
-		StartCoroutine (instance.DisableBunny ());
+		StartCoroutine (DisableBunny ());
 	}
 
 	private IEnumerator DisableBunny() {

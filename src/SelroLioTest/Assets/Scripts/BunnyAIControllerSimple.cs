@@ -109,7 +109,7 @@ using Random = UnityEngine.Random;
         private bool SweepForOpponentNearBy(Waypoint waypoint) {
             float gridSize = waypoint.GetGroundTile().GetSize().x;
             float halfGridSize = gridSize * 0.5f;
-            Collider[] colls = Physics.OverlapSphere(_transform.position, gridSize, (int)_layerMaskForPlayerEntities);
+            Collider[] colls = Physics.OverlapSphere(_transform.position, gridSize, _layerMaskForPlayerEntities);
             foreach (Collider c in colls) {
                 if (_transform.name != c.transform.name) {
                     return true;
@@ -128,25 +128,25 @@ using Random = UnityEngine.Random;
             float halfGridSize = gridSize * 0.5f;
 
             RaycastHit hit = new RaycastHit();
-            if (Physics.Raycast(bunnyPosition, Vector3.forward, out hit, gridSize, (int)_layerMaskForPlayerEntities)) {
+            if (Physics.Raycast(bunnyPosition, Vector3.forward, out hit, gridSize, _layerMaskForPlayerEntities)) {
                 if (hit.transform.name.Equals(_transform.name) == false) {
                     return true;
                 }
             }
 
-            if (Physics.Raycast(bunnyPosition, -Vector3.forward, out hit, gridSize, (int)_layerMaskForPlayerEntities)) {
+            if (Physics.Raycast(bunnyPosition, -Vector3.forward, out hit, gridSize, _layerMaskForPlayerEntities)) {
                 if (hit.transform.name.Equals(_transform.name) == false) {
                     return true;
                 }
             }
 
-            if (Physics.Raycast(bunnyPosition, -Vector3.right, out hit, gridSize, (int)_layerMaskForPlayerEntities)) {
+            if (Physics.Raycast(bunnyPosition, -Vector3.right, out hit, gridSize, _layerMaskForPlayerEntities)) {
                 if (hit.transform.name.Equals(_transform.name) == false) {
                     return true;
                 }
             }
 
-            if (Physics.Raycast(bunnyPosition, Vector3.right, out hit, gridSize, (int)_layerMaskForPlayerEntities)) {
+            if (Physics.Raycast(bunnyPosition, Vector3.right, out hit, gridSize, _layerMaskForPlayerEntities)) {
                 if (hit.transform.name.Equals(_transform.name) == false) {
                     return true;
                 }
@@ -221,7 +221,7 @@ using Random = UnityEngine.Random;
             this._delayStateChange = false;
             this._bombsDropped = 0;
 
-            Waypoint firstWaypoint = null;
+            Waypoint addedWaypoint = null;
             Waypoint previousWaypoint = null;
             GroundTile groundTile = this.GetGroundTileBelow();
 
@@ -241,20 +241,20 @@ using Random = UnityEngine.Random;
 
                 if (_currentWaypoint == null) {
                     this._currentWaypoint = nxt;
-                    firstWaypoint = nxt;
+                    addedWaypoint = nxt;
                 } else if (_currentWaypoint.Contains(nxt)) {
                     continue;
                 } else {
-                    firstWaypoint = nxt;
+                    addedWaypoint = nxt;
                 }
 
                 if (previousWaypoint != null) {
-                    previousWaypoint.SetNextWaypoint(firstWaypoint);
-                    firstWaypoint.SetPreviousWaypoint(previousWaypoint);
+                    previousWaypoint.SetNextWaypoint(addedWaypoint);
+                    addedWaypoint.SetPreviousWaypoint(previousWaypoint);
                 }
 
-                previousWaypoint = firstWaypoint;
-                groundTile = firstWaypoint.GetGroundTile();
+                previousWaypoint = addedWaypoint;
+                groundTile = addedWaypoint.GetGroundTile();
 
                 if (_currentWaypoint.Size() > numberOfStepsPerTurn) {
                     break;
@@ -275,7 +275,7 @@ using Random = UnityEngine.Random;
             Waypoint waypoint = null;
             GroundTile chosenTile = null;
 
-            Vector3 tilePosition = (groundTile as GroundTile).transform.position;
+            Vector3 tilePosition = groundTile.transform.position;
             
             if (_currentWaypoint == null) {
                 tilePosition = _transform.position;

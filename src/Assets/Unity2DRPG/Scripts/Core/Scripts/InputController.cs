@@ -26,15 +26,15 @@ public class InputController : MonoBehaviour {
 			navPad.Hide();
 			
 		// Find HUD buttons initialized in scene
-		GameObject jumpButton = GameObject.Find("jump_button") as GameObject;
+		GameObject jumpButton = GameObject.Find("jump_button");
 		jumpBut = jumpButton.GetComponent(typeof(HUDButton)) as HUDButton;
 		// Always hide jump button at start
 		jumpBut.SetActive(false);
 		
-		GameObject fire1Button = GameObject.Find("bomb_button") as GameObject;
+		GameObject fire1Button = GameObject.Find("bomb_button");
 		fire1But = fire1Button.GetComponent(typeof(HUDButton)) as HUDButton;
 		
-		GameObject fire2Button = GameObject.Find("detonate_button") as GameObject;
+		GameObject fire2Button = GameObject.Find("detonate_button");
 		fire2But = fire2Button.GetComponent(typeof(HUDButton)) as HUDButton;
 		// Always hide fire2 button at start
 		fire2But.SetActive(false);
@@ -164,8 +164,8 @@ public class InputController : MonoBehaviour {
 	public static void ResizeAndPositionGUITexture (GUITexture guiTex, bool scaleUp) {
 		//Original coordinates based on 480 x 320 display
 		//This ensures the texture will scale properly across different screen sizes
-		float xOriginal = (float)Screen.width;
-		float yOriginal = (float)Screen.height;
+		float xOriginal = Screen.width;
+		float yOriginal = Screen.height;
 		
 		float xRatio = xOriginal / 480.0f;
 		float yRatio = yOriginal / 320.0f;
@@ -190,8 +190,8 @@ public class InputController : MonoBehaviour {
 		if(Screen.width != 480 || Screen.height != 320) { 
 			//Original coordinates based on 480 x 320 display
 			//This ensures the GUIText will scale properly across different screen sizes
-			float xOriginal = (float)Screen.width;
-			float yOriginal = (float)Screen.height;
+			float xOriginal = Screen.width;
+			float yOriginal = Screen.height;
 			
 			float xRatio = xOriginal / 480.0f;
 			float yRatio = yOriginal / 320.0f;

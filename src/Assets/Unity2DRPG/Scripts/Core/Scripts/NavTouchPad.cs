@@ -219,13 +219,13 @@ public class NavTouchPad : TouchPad {
 						
 						if(guiTouchTex) {
 		                    // Update navigation button locations
-		                    Rect educatedGuess = guiTouchTex.pixelInset;
-		                    educatedGuess.x = Mathf.Clamp(fingerPos.x, guiBoundary.min.x, guiBoundary.max.x) + guiTouchTex.pixelInset.width * 0.5f;
-		                    guiTouchTex.pixelInset = educatedGuess;
+		                    Rect touchInset = guiTouchTex.pixelInset;
+		                    touchInset.x = Mathf.Clamp(fingerPos.x, guiBoundary.min.x, guiBoundary.max.x) + guiTouchTex.pixelInset.width * 0.5f;
+		                    guiTouchTex.pixelInset = touchInset;
 	
-		                    educatedGuess = guiTouchTex.pixelInset;
-		                    educatedGuess.y = Mathf.Clamp(fingerPos.y, guiBoundary.min.y, guiBoundary.max.y) + guiTouchTex.pixelInset.height * 0.5f;
-		                    guiTouchTex.pixelInset = educatedGuess;
+		                    touchInset = guiTouchTex.pixelInset;
+		                    touchInset.y = Mathf.Clamp(fingerPos.y, guiBoundary.min.y, guiBoundary.max.y) + guiTouchTex.pixelInset.height * 0.5f;
+		                    guiTouchTex.pixelInset = touchInset;
 	                    
 		                    guiTouchTex.enabled = true;
 							
