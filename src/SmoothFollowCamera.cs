@@ -23,9 +23,9 @@ public class SmoothFollowCamera : FollowCamera {
 	public SmoothFollowCameraStateData[] stateData = new SmoothFollowCameraStateData[4];
 
 	protected override void InitStateData() {
-		if (stateData.Length > 2) {
-			stateData[2].height = 2;
-			stateData[2].distance = 3;
+		if (stateData.Length > (int)FollowCameraState.PostPlay) {
+			stateData[(int)FollowCameraState.PostPlay].height = 2;
+			stateData[(int)FollowCameraState.PostPlay].distance = 3;
 		}
 	}
 

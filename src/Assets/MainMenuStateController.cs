@@ -33,7 +33,7 @@ public class MainMenuStateController : MonoBehaviour {
 		_transform = transform;
 		if(LevelController.SharedLevelController().returningFromGame) {
 			LevelController.SharedLevelController().returningFromGame = false;
-			_currentWaypoint = stateWaypoints[4];
+			_currentWaypoint = stateWaypoints[(int)MainMenuState.LevelSelectMenu];
 			Camera.main.transform.position = _currentWaypoint.GetPosition();
 			_state = MainMenuState.LevelSelectMenu;
 		}
